@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class light : MonoBehaviour {
+    public Light l;
+
+	void Start () {
+        l.range = 0;
+	}
+	
+	void Update () {
+        if (Input.GetMouseButton(0))
+        {
+            l.range = 11;
+        }
+        else
+        {
+            l.range = 0;
+        }
+	}
+}

@@ -1,0 +1,189 @@
+using UnityEngine;
+
+public class userGUI : MonoBehaviour {
+    bool pause = false;
+
+    public MouseLook ml1;
+    public MouseLook ml2;
+    public light l;
+
+    int window = 17;
+
+    public float gameTime = 0.0f;
+    public int timeMin = 0;
+    public int timeHour = 0;
+
+    int IntVolume = 0;
+    int IntResolution = 0;
+    string StringWidth;
+    string StringHeight;
+
+    float _FloatVolume = 0.5F;
+    float _FloatResolution = 2F;
+    int width = 1440;
+    int height = 900;
+    bool FullScreen = true;
+
+    public GUIStyle timer;
+
+	void Update () {
+        if (Input.GetKeyDown(KeyCode.Escape))
+        {
+            pause = !pause;
+            window = 0;
+        }
+
+        gameTime = gameTime + Time.deltaTime;
+        if (gameTime > 59f){
+            timeMin++;
+            gameTime = 0;
+        }
+        if (timeMin > 59)
+        {
+            timeHour++;
+            timeMin = 0;
+        }
+	}
+	
+	void OnGUI ()
+    {
+        Rect LabelSize = new Rect(50, 50, 100, 40);
+        GUI.Box(LabelSize, "Time: " + timeHour + ":" + timeMin + ":" + (int)gameTime, timer);
+
+        if (pause == true)
+        {
+            Time.timeScale = 0f;
+            Screen.showCursor = true;
+            ml1.enabled = false;
+            ml2.enabled = false;
+            l.enabled = false;
+
+            if(window == 0){
+                GUI.Box(new Rect(Screen.width / 2 - 150, Screen.height / 2 - 200, 300, 400), "Пауза");
+                
+                if (GUI.Button(new Rect(Screen.width / 2 - 100, Screen.height / 2 - 170, 200, 40), "Продолжить"))
+                {
+                    pause = false;
+                }
+
+                if (GUI.Button(new Rect(Screen.width / 2 - 100, Screen.height / 2 - 120, 200, 40), "Настройки"))
+                {
+                    window = 1;
+                }
+                if (GUI.Button(new Rect(Screen.width / 2 - 100, Screen.height / 2 + 140, 200, 40), "Выход"))
+                {
+                    Application.LoadLevel("mainmenu");
+                }
+            }
+
+            if (window == 1)
+            {
+                GUI.BeginGroup(new Rect(Screen.width / 2 - 200, Screen.height / 2 - 200, 400, 400));
+                GUI.Box(new Rect(0, 0, 400, 400), string.Empty);
+
+                if (GUI.Button(new Rect(100, 50, 200, 40), "Видео"))
+                {
+                    window = 3;
+                }
+
+                if (GUI.Button(new Rect(100, 100, 200, 40), "Аудио"))
+                {
+                    window = 4;
+                }
+
+                if (GUI.Button(new Rect(100, 350, 200, 40), "Назад"))
+                {
+                    window = 0;
+                }
+
+                GUI.EndGroup();
+            }
+
+            if (window == 3)
+            {
+                GUI.BeginGroup(new Rect(Screen.width / 2 - 200, Screen.height / 2 - 200, 400, 400));
+                GUI.Box(new Rect(0, 0, 400, 400), string.Empty);
+
+                GUI.Label(new Rect(25, 20, 200, 40), "Разрешение:");
+                _FloatResolution = GUI.HorizontalSlider(new Rect(130, 26, 250, 40), _FloatResolution, 0, 4);
+                IntResolution = (int)_FloatResolution;
+                if (IntResolution == 0)
+                {
+                    width = 800;
+                    height = 600;
+                    StringWidth = width.ToString();
+                    StringHeight = height.ToString();
+                }
+                if (IntResolution == 1)
+                {
+                    width = 1024;
+                    height = 768;
+                    StringWidth = width.ToString();
+                    StringHeight = height.ToString();
+                }
+                if (IntResolution == 2)
+                {
+                    width = 1280;
+                    height = 800;
+                    StringWidth = width.ToString();
+                    StringHeight = height.ToString();
+                }
+                if (IntResolution == 3)
+                {
+                    width = 1440;
+                    height = 900;
+                    StringWidth = width.ToString();
+                    StringHeight = height.ToString();
+                }
+                if (IntResolution == 4)
+                {
+                    width = 1600;
+                    height = 900;
+                    StringWidth = width.ToString();
+                    StringHeight = height.ToString();
+                }
+                GUI.Label(new Rect(200, 50, 200, 40), StringWidth + "x" + StringHeight);
+                FullScreen = GUI.Toggle(new Rect(25, 70, 180, 40), FullScreen, "На весь экран?");
+
+                if (GUI.Button(new Rect(100, 300, 200, 40), "Сохранить"))
+                {
+                    Screen.SetResolution(width, height, FullScreen);
+                }
+
+                if (GUI.Button(new Rect(100, 350, 200, 40), "Назад"))
+                {
+                    window = 1;
+                }
+
+                GUI.EndGroup();
+            }
+
+            if (window == 4)
+            {
+                GUI.BeginGroup(new Rect(Screen.width / 2 - 200, Screen.height / 2 - 200, 400, 400));
+                GUI.Box(new Rect(0, 0, 400, 400), string.Empty);
+
+                GUI.Label(new Rect(25, 20, 100, 140), "Громкость:");
+                AudioListener.volume = _FloatVolume = GUI.HorizontalSlider(new Rect(100, 26, 200, 20), _FloatVolume, 0, 1);
+                float FloatVolume = _FloatVolume * 100;
+                IntVolume = (int)FloatVolume;
+                GUI.Label(new Rect(330, 20, 50, 40), IntVolume.ToString() + "%");
+
+                if (GUI.Button(new Rect(100, 350, 200, 40), "Назад"))
+                {
+                    window = 1;
+                }
+
+                GUI.EndGroup();
+            }
+        }
+        else
+        {
+            Time.timeScale = 1;
+            Screen.showCursor = false;
+            ml1.enabled = true;
+            ml2.enabled = true;
+            l.enabled = true;
+        }
+    }
+}
