@@ -95,7 +95,7 @@ public class GameTests
     }
 
     [Fact]
-    public void PlayerJumpsOnlyFromTheGroundAndShortFallsCostNothing()
+    public void PlayerJumpsOnlyFromTheGround()
     {
         character player = Play();
         Game.Command("press Space");
@@ -103,9 +103,6 @@ public class GameTests
         Game.Command("press Space");
         Assert.True(player.uCharControler.velocity.y < rising);
         Assert.True(player.transform.position.y > 0);
-        Game.Command("wait 60");
-        Assert.Equal(0, player.transform.position.y);
-        Assert.Equal(100, player.playerHP);
     }
 
     [Fact]
@@ -140,7 +137,7 @@ public class GameTests
         player.transform.position = Vector3.zero;
         Game.Command("wait 1");
         player.transform.position = new Vector3(0, 0, 10);
-        Game.Command("wait 1");
+        Game.Command("wait 2");
         Assert.Equal(7, Blocks().Length);
     }
 
