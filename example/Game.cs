@@ -49,7 +49,7 @@ public static class Game
         };
         Application.LoadLevel("mainmenu");
         Engine.Frame();
-        Engine.Frame();
+        Engine.Frame(); // the first frame loads the menu, the second draws it
     }
 
     static GameObject Block(string name, List<generation> generations)
@@ -111,7 +111,7 @@ public static class Game
         return Show();
     }
 
-    public static T Find<T>() => Engine.objects.SelectMany(o => o.components).OfType<T>().FirstOrDefault();
+    public static T Find<T>() => Engine.Components<T>().FirstOrDefault();
 
     public static string Show()
     {

@@ -205,7 +205,7 @@ namespace UnityEngine
     {
         public static Collider[] OverlapSphere(Vector3 center, float radius)
         {
-            return Engine.objects.SelectMany(o => o.components).OfType<Collider>().Where(c => c.Distance(center) <= radius).ToArray();
+            return Engine.Components<Collider>().Where(c => c.Distance(center) <= radius).ToArray();
         }
     }
 
@@ -341,9 +341,11 @@ namespace UnityEngine
             Screen.showCursor = true;
         }
 
+        public static IEnumerable<T> Components<T>() => objects.SelectMany(o => o.components).OfType<T>();
+
         public static void Frame()
         {
-            List<MonoBehaviour> behaviours = objects.SelectMany(o => o.components).OfType<MonoBehaviour>().ToList();
+            List<MonoBehaviour> behaviours = Components<MonoBehaviour>().ToList();
             foreach (MonoBehaviour behaviour in behaviours.Where(b => b.enabled))
             {
                 if (!behaviour.started)
