@@ -18,7 +18,7 @@ public class mainmenu : MonoBehaviour {
 
     void OnGUI()
     {
-        GUI.Label(new Rect(20, Screen.height - 40, 100, 40), "Версия: " + version.ToString());
+        GUI.Label(new Rect(20, Screen.height - 40, 100, 40), "Версия: " + version);
 
         if (window == 0)
         {
@@ -139,7 +139,7 @@ public class mainmenu : MonoBehaviour {
             AudioListener.volume = _FloatVolume = GUI.HorizontalSlider(new Rect(100, 26, 200, 20), _FloatVolume, 0, 1);
             float FloatVolume = _FloatVolume * 100;
             IntVolume = (int)FloatVolume;
-            GUI.Label(new Rect(330, 20, 50, 40), IntVolume.ToString() + "%");
+            GUI.Label(new Rect(330, 20, 50, 40), IntVolume + "%");
 
             if (GUI.Button(new Rect(100, 350, 200, 40), "Назад"))
             {
