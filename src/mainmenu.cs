@@ -137,8 +137,7 @@ public class mainmenu : MonoBehaviour {
 
             GUI.Label(new Rect(25, 20, 100, 140), "Громкость:");
             AudioListener.volume = _FloatVolume = GUI.HorizontalSlider(new Rect(100, 26, 200, 20), _FloatVolume, 0, 1);
-            float FloatVolume = _FloatVolume * 100;
-            IntVolume = (int)FloatVolume;
+            IntVolume = (int)(_FloatVolume * 100);
             GUI.Label(new Rect(330, 20, 50, 40), IntVolume + "%");
 
             if (GUI.Button(new Rect(100, 350, 200, 40), "Назад"))
